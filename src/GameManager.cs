@@ -1043,7 +1043,7 @@ public class GameManager : MonoBehaviour {
   public void ResetHighscores () {
     SoundEffectManager.PlayMenuIconPressedSound();
     Popup.ShowPopup("Are you sure you want to reset all of your highscores?", "Reset", "Cancel", delegate(Popup.Result result) {
-      if (result == Popup.Result.Confirm) {
+      if (result == Popup.Result.Ok) {
         // perform the reset
         for (int i = 0; i < possibleGameModes.Length; i++) {
           GameMode mode = possibleGameModes[i];
