@@ -185,6 +185,9 @@ public static class MainScene {
 
 		GameObject playground = Ui("Playground Menu", canvas.transform, false);
 		playground.AddComponent<PlaygroundMenu>();
+		foreach (string button in new string[] { "Fast Forward", "Spawn 1", "Spawn 2", "Spawn 3", "Spawn 4", "Spawn 5", "Spawn Boss" }) {
+			Label(button + " Button Text", playground.transform, button);
+		}
 		gameManager.playgroundMenu = playground;
 
 		// Popup

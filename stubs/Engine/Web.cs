@@ -17,11 +17,14 @@ namespace UnityEngine {
 		static readonly HttpClient client = new HttpClient();
 
 		volatile bool done;
+		System.Threading.ManualResetEventSlim finished = new System.Threading.ManualResetEventSlim();
 		public bool isDone { get { return done; } }
 		public string error { get; private set; }
 		public string text { get; private set; }
 
-		public override bool keepWaiting { get { return !done; } }
+		// The Player runs frames faster than real time; while a request is out, each frame lasts up to a real
+		// sixtieth of a second so the answer can arrive.
+		public override bool keepWaiting { get { finished.Wait(16); return !done; } }
 
 		public WWW(string url, WWWForm form) {
 			Post(url, form);
@@ -42,6 +45,7 @@ namespace UnityEngine {
 				error = e.Message;
 			}
 			done = true;
+			finished.Set();
 		}
 	}
 }
