@@ -24,7 +24,7 @@ namespace UnityEngine {
 		public List<AnimatorClip> clips = new List<AnimatorClip>();
 		[NonSerialized] Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		[NonSerialized] List<(AnimatorClip clip, float elapsed)> running = new List<(AnimatorClip, float)>();
-		[NonSerialized] public string lastTrigger, lastState;
+		[NonSerialized] public string lastTrigger;
 		static List<Animator> all = new List<Animator>();
 
 		internal override void Register() { all.Add(this); }
@@ -65,7 +65,6 @@ namespace UnityEngine {
 		}
 
 		public void Play(string stateName, int layer, float normalizedTime) {
-			lastState = stateName;
 		}
 
 		void Begin(string name, bool? value) {

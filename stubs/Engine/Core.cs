@@ -241,8 +241,6 @@ namespace UnityEngine {
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour {
@@ -405,8 +403,6 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 
 		public Vector3 TransformPoint(Vector3 p) {
 			Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
@@ -486,7 +482,6 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime;
-		public static float unscaledDeltaTime;
 		public static float time;
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1;
@@ -662,7 +657,6 @@ namespace UnityEngine {
 		public static void Frame(float unscaledDelta) {
 			frame++;
 			RealTime += unscaledDelta;
-			Time.unscaledDeltaTime = unscaledDelta;
 			float scaled = unscaledDelta * Time.timeScale;
 
 			foreach (MonoBehaviour mb in Running()) {

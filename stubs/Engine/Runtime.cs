@@ -7,11 +7,11 @@ using System.IO;
 
 namespace UnityEngine {
 
-	public enum KeyCode { None, Escape, Space, Return }
+	public enum KeyCode { None, Escape }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum ScreenOrientation { Portrait, LandscapeLeft }
-	public enum TextureFormat { RGB24, ARGB32 }
-	public enum AnisotropicFiltering { Disable, Enable }
+	public enum ScreenOrientation { Portrait }
+	public enum TextureFormat { RGB24 }
+	public enum AnisotropicFiltering { Disable }
 
 	public struct Touch {
 		public int fingerId { get; set; }
@@ -151,7 +151,6 @@ namespace UnityEngine {
 
 	public class Camera : Behaviour {
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
 
@@ -186,8 +185,7 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		public int emitted;
-		public void Emit(int count) { emitted += count; }
+		public void Emit(int count) { }
 	}
 
 	public class Canvas : Behaviour { }
