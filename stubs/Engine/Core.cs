@@ -87,7 +87,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return isActive; } }
 
 		public bool activeInHierarchy {
@@ -535,10 +534,7 @@ namespace UnityEngine {
 				return;
 			}
 			try {
-				object result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { arg });
-				if (result is IEnumerator) {
-					((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
-				}
+				m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { arg });
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException);
 			}
