@@ -241,7 +241,7 @@ public class JobTests {
 	public void ResetHighscores() {
 		string saved = PlayerRun.ModesUnlocked + "Sta Time\tf\t30\nSta Col\ti\t2\nVam Time\tf\t20\n";
 		string output = PlayerRun.Run(PlayerRun.Launch + "click GameManager.ResetHighscores; wait 0.3; screen; click Popup.CancelPressed; wait 0.3; screen; " +
-			"click GameManager.ResetHighscores; wait 0.3; key Escape; wait 0.3; screen; click GameManager.ResetHighscores; click Popup.OkPressed; wait 0.3; screen", saved);
+			"click GameManager.ResetHighscores; wait 0.3; key Escape; wait 0.3; screen; click GameManager.ResetHighscores; click Popup.OkPressed; wait 0.3; screen", saved, showPrefs: true);
 		string[] s = Screens(output);
 		Assert.Contains("text Popup Message: Are you sure you want to reset all of your highscores?", s[0]);
 		Assert.Contains("text Ok Button Text: Reset", s[0]);
@@ -249,6 +249,7 @@ public class JobTests {
 		Assert.DoesNotContain("Popup Message", s[1]);
 		Assert.Contains("text Top Score Time: 00:30", s[2]);
 		Assert.DoesNotContain("Top Score", s[3]);
+		Assert.DoesNotContain("Sta Time\tf\t30", output);
 	}
 
 	[Fact]

@@ -33,6 +33,8 @@ static class Program {
 				Console.WriteLine("error: " + (e is TargetInvocationException ? e.InnerException : e).Message);
 			}
 		}
+		// The application quits: the engine writes PlayerPrefs then.
+		PlayerPrefs.Save();
 		return 0;
 	}
 
