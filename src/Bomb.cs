@@ -28,6 +28,7 @@ public class Bomb : Obstacle {
     private IEnumerator timerRoutine;
 
     private List<Rigidbody2D> hitByExplosion = new List<Rigidbody2D>();
+    private List<Collider2D> ignoredColliders = new List<Collider2D>();
 
     private void Awake() {
         animator = GetComponent<Animator>();
@@ -97,13 +98,14 @@ public class Bomb : Obstacle {
             Rigidbody2D attachedBody = coll.collider.attachedRigidbody;
 
             // Every collider on a body shares the one list entry, so each body gets a single
-            // impulse per explosion.
-            if(!hitByExplosion.Contains(attachedBody)) {
+            // impulse per explosion; a collider with no body, such as a wall, is not pushed.
+            if(attachedBody != null && !hitByExplosion.Contains(attachedBody)) {
                 hitByExplosion.Add(attachedBody);
 
                 // Stops further contacts between this pair; Reset turns collision back on for
                 // reuse.
                 Physics2D.IgnoreCollision(coll.collider, bombCollider);
+                ignoredColliders.Add(coll.collider);
                 Vector2 forceDir = coll.contacts[0].normal;
                 float forceScale = 0f;
                 int layer = attachedBody.gameObject.layer;
@@ -183,9 +185,10 @@ public class Bomb : Obstacle {
 
         // Undoes the IgnoreCollision calls from the last explosion; without this a pooled bomb
         // would pass through those bodies.
-        foreach(Rigidbody2D b in hitByExplosion) {
-            Physics2D.IgnoreCollision(b.GetComponent<Collider2D>(), bombCollider, false);
+        foreach(Collider2D c in ignoredColliders) {
+            Physics2D.IgnoreCollision(c, bombCollider, false);
         }
+        ignoredColliders.Clear();
         hitByExplosion.Clear();
     }
 }

@@ -708,8 +708,8 @@ public class Boss : MonoBehaviour
             {
                 SoundEffectManager.PlayBossHurtSound();
             }                
-            // Each hurt moves to the next stage; stage 9 triggers death. Later hits are ignored,
-            // because no stage from 1 to 8 sets the state back to Active directly.
+            // Each hurt moves to the next stage; stage 9 triggers death. Every stage leaves Active,
+            // so hits are ignored until the next form is ready, and for good after death.
             currentStage++;
             // After a form change, the first bomb waits the longer starting delay again.
             bombTimer = firstBombFrequency;
@@ -821,6 +821,9 @@ public class Boss : MonoBehaviour
                     break;
 
                 case 9:
+                    // UnTransformAnimationOver moves only Side1 and Back1 on, so in Back3 the boss
+                    // stays here and neither fires nor orbits while it explodes.
+                    state = State.WaitingToUnTransform;
                     Death();
                     break;
             }

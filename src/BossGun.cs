@@ -36,8 +36,7 @@ public class BossGun : MonoBehaviour
     // Fire the given bullet out of the gun at the given force
     public void Fire(Obstacle obstacle,float force, float impulse,Vector2 scale, float angularVel)
     {
-        // Kept in fields, so a second Fire before the earlier routine ends changes bulletForce for
-        // that bullet too.
+        // Each bullet's routine gets its own force, so a second Fire doesn't change it.
         bullet = obstacle;
         bulletForce = force;
 
@@ -79,7 +78,7 @@ public class BossGun : MonoBehaviour
         bullet.obstacleTransform.parent = bossTransform;            // Bullet moves with the boss - so keeps up with boss still being offscreen
         bullet.body.isKinematic = true;                             // Temporarily comes out of phisics standpoint, as it moves out of the gun
 
-        StartCoroutine(FireBulletRoutine(bullet, impulse));
+        StartCoroutine(FireBulletRoutine(bullet, force, impulse));
     }
 
     // For MultiGun - This function is called when each bullet is in the final position
@@ -89,7 +88,7 @@ public class BossGun : MonoBehaviour
     }
 
     // Moves the bullet out of the gun at the correct speed, then allows back into physics
-    private IEnumerator FireBulletRoutine(Obstacle obstacle, float impulse)
+    private IEnumerator FireBulletRoutine(Obstacle obstacle, float force, float impulse)
     {
         Transform trans = obstacle.obstacleTransform;                                  // The transform of the bullet
         // The slide-out speed is 1.8 times the launch impulse.
@@ -118,7 +117,7 @@ public class BossGun : MonoBehaviour
         // Once released, it moves at speed impulse along its up axis, plus a steady force scaled
         // by mass so the acceleration is the same for any mass.
         obstacle.body.velocity = obstacle.obstacleTransform.up*impulse;
-        obstacle.SetMoveForce(bulletForce * obstacle.obstacleTransform.up * obstacle.body.mass);
+        obstacle.SetMoveForce(force * obstacle.obstacleTransform.up * obstacle.body.mass);
 
         if (obstacle is Bomb)
         {

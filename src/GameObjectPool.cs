@@ -116,10 +116,14 @@ public class GameObjectPool : MonoBehaviour
     {
         yield return null; // wait one frame
         yield return new WaitForFixedUpdate(); // wait one fixedupdate
-        // With fixedSize, the free queue never grows past size.
+        // With fixedSize, the free queue never grows past size; an object beyond it is destroyed.
         if (fixedSize == false || freeObjects.Count < size)
         {
             freeObjects.Enqueue(obj);
+        }
+        else
+        {
+            Destroy(obj);
         }
     }
 

@@ -31,15 +31,15 @@ public class Popup : MonoBehaviour {
 
 	public void OkPressed() {
 		SoundEffectManager.PlayMenuIconPressedSound();
-		// The flag and callback are cleared around the call, so a callback may open a new popup,
+		// The flag and callback are cleared before the call, so a callback may open a new popup,
 		// and that popup keeps its own callback.
 		isShowing = false;
 		animator.SetBool("Show", false);
 
-		if (callback != null)
-			callback(Result.Ok);
-
+		Action<Result> pressed = callback;
 		callback = null;
+		if (pressed != null)
+			pressed(Result.Ok);
 	}
 
 	public void CancelPressed() {
@@ -47,10 +47,10 @@ public class Popup : MonoBehaviour {
 		isShowing = false;
 		animator.SetBool("Show", false);
 
-		if (callback != null)
-			callback(Result.Cancel);
-
+		Action<Result> pressed = callback;
 		callback = null;
+		if (pressed != null)
+			pressed(Result.Cancel);
 	}
 
 	public static void ShowPopup(string message, string okButtonText, string cancelButtonText = null, Action<Result> callback = null) {

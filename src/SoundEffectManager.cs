@@ -95,13 +95,14 @@ public class SoundEffectManager : MonoBehaviour
 
     /// <summary>
     /// A source is free once it stops playing, so a looping source stays taken until it is stopped.
-    /// The pool grows and never shrinks.
+    /// The alert's sources stay taken while it holds them, even after a clip has ended, so its fade
+    /// never reaches another effect. The pool grows and never shrinks.
     /// </summary>
     private AudioSource ObtainAudioSource()
     {
         for (int i = 0; i < sources.Count; i++) {
             AudioSource source = sources [i];
-            if (!source.isPlaying) {
+            if (!source.isPlaying && source != alertAudioSource && source != sirenIntroAudioSource && source != sirenLoopAudioSource) {
                 // Clears pitch, volume, loop and group left by the last user, so callers change
                 // only what they need.
                 ResetAudioSource(source);
@@ -212,6 +213,9 @@ public class SoundEffectManager : MonoBehaviour
             sirenIntroAudioSource.Stop();
         if (sirenLoopAudioSource != null)
             sirenLoopAudioSource.Stop();
+        alertAudioSource = null;
+        sirenIntroAudioSource = null;
+        sirenLoopAudioSource = null;
         
         if (GameManager.IsInVampireMode()) {
             alertAudioSource = Obtain();

@@ -155,6 +155,20 @@ public class StandardSpawnManager : SpawnManager {
 		if (enable) {
 			StartSpawning();
 		}
+		else {
+			// Stops what StartSpawning started and frees the slot acts, so nothing spawns while
+			// disabled and no old act refills a slot after spawning is enabled again.
+			if (quickActRoutine != null) { StopCoroutine(quickActRoutine); }
+			if (pickupRoutine != null) { StopCoroutine(pickupRoutine); }
+			if (mainSpawnActs != null) {
+				for (int i = 0; i < spawnRoutineQueueLength; i++) {
+					StopCoroutine(mainSpawnRoutines[i]);
+					FreeActRunInstance(mainSpawnActs[i]);
+				}
+			}
+			mainSpawnRunning = null;
+			mainSpawnActs = null;
+		}
 	}
 
 	private void StartSpawning() {
@@ -204,9 +218,9 @@ public class StandardSpawnManager : SpawnManager {
 	/// </summary>
 	private void StartRandomSpawnRoutine(int id) {
 		// find random acts until we get one that would start before the 
-		// current spawn run has finished
+		// current spawn run has finished, while any active act still can
 		Act act = RandomAct(0);
-		while (timeTillEndOfSchedule + act.startTime < 0) {
+		while (timeTillEndOfSchedule + act.startTime < 0 && activeActs.Exists(a => timeTillEndOfSchedule + a.startTime >= 0)) {
 			act = RandomAct(0);
 		}
 		
@@ -218,6 +232,9 @@ public class StandardSpawnManager : SpawnManager {
 		float actDuration = (act.baseDuration + act.startTime) * actTimeMultiplier;
 		timeTillEndOfSchedule += actDuration;
 
+		// The slot is marked waiting before the act starts: with no delay, RunScriptObject runs
+		// the start callback at once.
+		mainSpawnRunning[id] = false;
 		ActRunInstance instance = RunScriptObject(act, null, actStartTime, 
 			a => {
 				mainSpawnRunning[id] = true;
@@ -230,9 +247,6 @@ public class StandardSpawnManager : SpawnManager {
 		);
 		mainSpawnRoutines[id] = instance.routine;
 		mainSpawnDuration[id] = actDuration;
-		// The slot is reset to waiting only after RunScriptObject returns. A Cue would have run
-		// its callbacks already, and for Cues the instance is null, so this path expects an Act.
-		mainSpawnRunning[id] = false;
 		mainSpawnActs[id] = instance;
 	}
 

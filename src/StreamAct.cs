@@ -21,7 +21,8 @@ public class StreamAct : ScriptObject
 	//random
 	public int evenSpreadFactor = 0;
 	/// <summary>
-	/// Number of least-run entries that get extra weight; 0 or less means none.
+	/// Only the run-count steps among this many of the most-run entries lower their weight; the
+	/// rest share the top weight. 0 or less counts the steps among all entries.
 	/// </summary>
 	public int evenSpreadMemory = 4;
 

@@ -22,6 +22,7 @@ public class StreamSpawnManager : SpawnManager
 	public static Rect spawnRect;
 
 	private float waveDuration = 6.0f;
+	private IEnumerator waveRoutine;
 	
 	//Acts - We store all possible streams, and the ones that are currently available
 	private List<StreamAct> activeActs = new List<StreamAct>();
@@ -98,7 +99,7 @@ public class StreamSpawnManager : SpawnManager
 		StreamAct randomAct = RandomAct (0);
 		// Each wave's final callback starts the next one, so spawning keeps going until
 		// Enable(false) clears isSpawning.
-		RunScriptObject(randomAct, null, 0, waveDuration, null, delegate (ScriptObject obj) {
+		waveRoutine = RunScriptObject(randomAct, null, 0, waveDuration, null, delegate (ScriptObject obj) {
 
 			//schedule next wave
 			if(isSpawning)
@@ -192,7 +193,7 @@ public class StreamSpawnManager : SpawnManager
 
 			// Stops when the next cue would fall past the wave duration, so no cue is cut off
 			// halfway through its gap.
-			float timeTillNextEvent = o.time - loopTime;
+			float timeTillNextEvent = o.time * actTimeMultiplier - loopTime;
 			if(act.currentTime + timeTillNextEvent >= duration)
 				break;
 			yield return null;
@@ -317,6 +318,10 @@ public class StreamSpawnManager : SpawnManager
 	override public void Enable(bool enable = true)
 	{
 		isSpawning = enable;
+		// The running wave stops, so its final callback can't start a second chain once spawning
+		// is enabled again.
+		if (waveRoutine != null)
+			StopCoroutine (waveRoutine);
 		if (enable)
 			StartSpawning ();
 	}

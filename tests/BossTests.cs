@@ -64,6 +64,7 @@ public class BossTests {
 				}
 			} else {
 				Assert.Equal(Boss.Form.Back3, Form(boss));
+				Assert.NotEqual(Boss.State.Active, State(boss));
 			}
 			// Only the ninth hit is deadly: the spawner leaves boss mode then and not before.
 			Assert.True(spawner.IsInBossMode() == (i < 8), stage + "boss mode " + spawner.IsInBossMode());

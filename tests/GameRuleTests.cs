@@ -163,7 +163,7 @@ public class GameRuleTests {
 	}
 
 	[Fact]
-	public void PopupDropsASecondCallWhileOpen() {
+	public void PopupDropsASecondCallWhileOpenAndKeepsOneOpenedFromACallback() {
 		RuleScene.Load();
 		Popup popup = Popup.singleton;
 		List<string> calls = new List<string>();
@@ -184,5 +184,14 @@ public class GameRuleTests {
 		popup.OkPressed();
 		popup.OkPressed();
 		Assert.Equal(new[] { "first Cancel", "third Ok" }, calls);
+
+		// A popup opened from either button's callback keeps its own callback.
+		Popup.ShowPopup("Fourth?", "Ok", "Cancel", r => Popup.ShowPopup("Fifth?", "Ok", "Cancel", r2 => calls.Add("fifth " + r2)));
+		popup.OkPressed();
+		popup.CancelPressed();
+		Popup.ShowPopup("Sixth?", "Ok", "Cancel", r => Popup.ShowPopup("Seventh?", "Ok", null, r2 => calls.Add("seventh " + r2)));
+		popup.CancelPressed();
+		popup.OkPressed();
+		Assert.Equal(new[] { "first Cancel", "third Ok", "fifth Cancel", "seventh Ok" }, calls);
 	}
 }

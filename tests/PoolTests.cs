@@ -157,7 +157,7 @@ public class GameObjectPoolTests {
 		// Growing by SetSize adds new inactive objects to the queue.
 		pool.SetSize(6);
 		Assert.Equal(6, pool.NumberOfFreeObjects());
-		Assert.Equal(10, Instances(prefab).Count);
+		Assert.Equal(6, Instances(prefab).Count);
 		Cleanup(prefab, pool);
 	}
 
