@@ -26,7 +26,7 @@ public class GameObjectPool : MonoBehaviour
 
         for(int i=0;i<size;i++)
         {
-            GameObject obj = Instantiate(pooledObject) as GameObject;
+            GameObject obj = Instantiate(pooledObject);
             obj.SetActive(false);
             freeObjects.Enqueue(obj);
         }
@@ -45,7 +45,7 @@ public class GameObjectPool : MonoBehaviour
             int numObjsToCreate = size - this.size;
             for (int i = 0; i < numObjsToCreate; i++)
             {
-                GameObject obj = Instantiate(pooledObject) as GameObject;
+                GameObject obj = Instantiate(pooledObject);
                 obj.SetActive(false);
                 freeObjects.Enqueue(obj);
             }
@@ -66,7 +66,7 @@ public class GameObjectPool : MonoBehaviour
         }
         else if (!fixedSize)
         {
-            obj = Instantiate(pooledObject) as GameObject;
+            obj = Instantiate(pooledObject);
             obj.SetActive(false);
             // Counting growth keeps later SetSize differences relative to the real number of
             // instances.

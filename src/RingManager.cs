@@ -195,7 +195,7 @@ public class RingManager : MonoBehaviour {
 				NextColor();
 			} else {
 				Ring ring = outerRings[nextRingIndex];
-				ring.TweenAngle(0, (float)timePerRing);
+				ring.TweenAngle(0, timePerRing);
 				ring.shouldRotate = false;
 				// Also clearing the remembered flag stops UnFreeze after a panic from turning this
 				// ring again before it has been coloured.
@@ -326,7 +326,7 @@ public class RingManager : MonoBehaviour {
 		string baseName = colorNames[index%colors.Length];
 		// Each full pass through the palette adds a plus sign: with 6 colours, index 13 gives the
 		// name of colour 1 plus "++".
-		int count = Mathf.FloorToInt((float)index/(float)colors.Length);
+		int count = Mathf.FloorToInt((float)index/colors.Length);
 		for (int i = 0; i < count; i++) {
 			baseName += "+";
 		}

@@ -61,7 +61,7 @@ public class ScoreDisplayer : MonoBehaviour {
 
 		for (int i = 0; i < gridWidth; i++) {
 			for (int j = 0; j < gridHeight; j++) {
-				GameObject scoreObject = (GameObject)Instantiate(scoreObjectPrefab);
+				GameObject scoreObject = Instantiate(scoreObjectPrefab);
 				Transform scoreTransform = scoreObject.transform;
 				scoreTransform.position = new Vector2(x + i*objectGap, y + j*objectGap);
 				scoreObjects[i, j] = scoreObject.GetComponent<ScoreObject>();
@@ -128,7 +128,7 @@ public class ScoreDisplayer : MonoBehaviour {
 
 	public int ColorIndexForScore (int score) {
 		// With 228 points per colour, score 500 gives colour index 2.
-		return Mathf.FloorToInt((float)score / (float)scorePerColor);
+		return Mathf.FloorToInt((float)score / scorePerColor);
 	}
 
 	public Color TextColorForScore (int score) {
@@ -138,7 +138,7 @@ public class ScoreDisplayer : MonoBehaviour {
 	public string ColorNameForScore (int score) {
 		int colorIndex = ColorIndexForScore(score);
 		string baseName = colorNames[colorIndex%colors.Length];
-		int count = Mathf.FloorToInt((float)colorIndex/(float)colors.Length);
+		int count = Mathf.FloorToInt((float)colorIndex/colors.Length);
 		for (int i = 0; i < count; i++) {
 			baseName += "+";
 		}
