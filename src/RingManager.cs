@@ -334,15 +334,13 @@ public class RingManager : MonoBehaviour {
 	}
 
 	public Color ColorForIndex(int index) {
-		Color baseColor = boldColors[index%boldColors.Length];
-		return baseColor;
+		return boldColors[index%boldColors.Length];
 	}
 
 	public Color TextColorForIndex(int index) {
 		int colorIndex = index % (boldColors.Length);
 		// The last palette entry uses finalTextColor for text instead of its bold colour.
-		Color textColor = colorIndex == (boldColors.Length - 1) ? finalTextColor : boldColors[colorIndex];
-		return textColor;
+		return colorIndex == (boldColors.Length - 1) ? finalTextColor : boldColors[colorIndex];
 	}
 
 	public void ModeChanged(bool leftDirection, GameManager.GameMode mode, int index) {

@@ -51,9 +51,6 @@ public class ScoreDisplayer : MonoBehaviour {
 
 		scoreObjects = new ScoreObject[gridWidth, gridHeight];
 
-		float objectScale = objectSize;
-		float objectGap = objectSize;
-
 		// The grid is centred: it starts at half the leftover width or height inside the screen
 		// rect.
 		float x = -StandardSpawnManager.screenRect.width/2 + (StandardSpawnManager.screenRect.width - w)/2;
@@ -63,7 +60,7 @@ public class ScoreDisplayer : MonoBehaviour {
 			for (int j = 0; j < gridHeight; j++) {
 				GameObject scoreObject = Instantiate(scoreObjectPrefab);
 				Transform scoreTransform = scoreObject.transform;
-				scoreTransform.position = new Vector2(x + i*objectGap, y + j*objectGap);
+				scoreTransform.position = new Vector2(x + i*objectSize, y + j*objectSize);
 				scoreObjects[i, j] = scoreObject.GetComponent<ScoreObject>();
 			}
 		}

@@ -52,8 +52,7 @@ public class ScreenshotManager : MonoBehaviour {
 		scoreColorText.text = GameManager.CurrentScoreColorName();
 		scoreText.color = GameManager.CurrentScoreTextColor();
 		scoreColorText.color = scoreText.color;
-		RenderTexture rt = singleton.renderTexture;
-		screenshotCamera.targetTexture = rt;
+		screenshotCamera.targetTexture = singleton.renderTexture;
 		screenshotCamera.Render();
 		screenshotCamera.targetTexture = null;
 		screenshotCamera.orthographicSize = oldOrtho;

@@ -722,8 +722,7 @@ public class StandardSpawnManager : SpawnManager {
 	}
 
 	void RunRandomQuickCue() {
-		var cue = BuildRandomQuickCue();
-		RunCue(cue, null);
+		RunCue(BuildRandomQuickCue(), null);
 	}
 
 	Cue BuildRandomQuickCue() {
@@ -753,13 +752,11 @@ public class StandardSpawnManager : SpawnManager {
 			size = new Vector2(0.5f, 5);
 		}
 
-		Cue cue = new Cue(0f, 0, 
+		return new Cue(0f, 0, 
 			-10 + Random.value * 20,
 			1, Random.value * 360, 
 			new Vector2(0, -1), 1 + Random.value * 2, 
 			size, quickCueMass, posAngle);
-
-		return cue;
 	}
 
 	void BuildActs() {
@@ -784,8 +781,7 @@ public class StandardSpawnManager : SpawnManager {
 	private Act RandomAct(int level) {
 		// Random.Range with int arguments excludes the maximum; this throws when activeActs is
 		// empty.
-		Act a = activeActs[Random.Range(0, activeActs.Count)];
-		return a;
+		return activeActs[Random.Range(0, activeActs.Count)];
 	}
 
 	/// <summary>

@@ -111,9 +111,7 @@ public class StreamSpawnManager : SpawnManager
 	{
 		// Runs a copy so currentTime and run counts start fresh and the stored act is never
 		// changed.
-		StreamAct randomChoice = new StreamAct (activeActs[UnityEngine.Random.Range(0,activeActs.Count)]);
-
-		return randomChoice;
+		return new StreamAct (activeActs[UnityEngine.Random.Range(0,activeActs.Count)]);
 	}
 
 	/// <summary>
