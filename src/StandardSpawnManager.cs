@@ -610,9 +610,9 @@ public class StandardSpawnManager : SpawnManager {
 		// spawn boss centerish
 		Vector3 pos = new Vector3(0, spawnRect.height/2, boss.bossTransform.position.z);
 
-		float startX = spawnRect.yMin + spawnRect.height/2;
-		pos.x += startX;
-		pos.y += startX;
+		float spawnCenter = spawnRect.yMin + spawnRect.height/2;
+		pos.x += spawnCenter;
+		pos.y += spawnCenter;
 
 		// move him up if he should start ready
 		if (startReadyToMove) {
@@ -727,14 +727,14 @@ public class StandardSpawnManager : SpawnManager {
 
 	Cue BuildRandomQuickCue() {
 		Vector2 size;
-		float posAngle = 0;
+		float angularVelocity = 0;
 		float rand = Random.value;
 
-		// center
+		// spin
 		if (rand > 0.5f) {
-			// Applies to the upper half of rand: it maps 0.5..1 to -300..300 degrees. Otherwise
-			// the angle is 0.
-			posAngle = -300 + (rand - 0.5f) * 2 * 600;
+			// Applies to the upper half of rand: it maps 0.5..1 to -300..300 degrees per second.
+			// Otherwise the cue does not spin.
+			angularVelocity = -300 + (rand - 0.5f) * 2 * 600;
 		}
 		
 		// size
@@ -756,7 +756,7 @@ public class StandardSpawnManager : SpawnManager {
 			-10 + Random.value * 20,
 			1, Random.value * 360, 
 			new Vector2(0, -1), 1 + Random.value * 2, 
-			size, quickCueMass, posAngle);
+			size, quickCueMass, angularVelocity);
 	}
 
 	void BuildActs() {

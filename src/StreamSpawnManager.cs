@@ -49,7 +49,7 @@ public class StreamSpawnManager : SpawnManager
 		
 		// Spawn points sit on the top edge of the padded rect.
 		float distance = spawnRect.height / 2;
-		float spawnPointInset = 0.34f;
+		float spawnPointSpacing = 0.34f;
 		
 		spawnLocations = new List<Transform>();
 
@@ -60,7 +60,7 @@ public class StreamSpawnManager : SpawnManager
 		{
 			Transform spawnLocation = new GameObject().transform;
 			spawnLocation.parent = spawnPoints;
-			spawnLocation.position = new Vector2(j * spawnPointInset, distance);
+			spawnLocation.position = new Vector2(j * spawnPointSpacing, distance);
 			spawnLocation.up = new Vector2(0,-1); //point downwards
 			spawnLocation.name = "Spawn Point";
 			spawnLocations.Add(spawnLocation);
