@@ -331,7 +331,7 @@ public class StreamSpawnManager : SpawnManager
 		BuildActs ();
 		currentDifficulty = 0;
 		currentAbsDifficulty = 0;
-		actTimeMultiplier = 1;
+		actTimeMultiplier = startTimeMultiplier;
 		loop = 0;
 		
 		for (int i = 0; i < d; i++) {
