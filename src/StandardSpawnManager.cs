@@ -157,10 +157,11 @@ public class StandardSpawnManager : SpawnManager {
 		}
 		else {
 			// Stops what StartSpawning started and frees the slot acts, so nothing spawns while
-			// disabled and no old act refills a slot after spawning is enabled again.
+			// disabled and no old act refills a slot after spawning is enabled again. In boss mode
+			// the slots are empty.
 			if (quickActRoutine != null) { StopCoroutine(quickActRoutine); }
 			if (pickupRoutine != null) { StopCoroutine(pickupRoutine); }
-			if (mainSpawnActs != null) {
+			if (mainSpawnActs != null && !isInBossMode) {
 				for (int i = 0; i < spawnRoutineQueueLength; i++) {
 					StopCoroutine(mainSpawnRoutines[i]);
 					FreeActRunInstance(mainSpawnActs[i]);

@@ -54,6 +54,11 @@ public class PlayRuleTests {
 		Task step = Task.Run(() => spawner.DifficultyUp());
 		Assert.True(step.Wait(10000), "DifficultyUp never returned");
 		spawner.Enable(false);
+
+		// Enabled in boss mode the slots stay empty, so disabling frees nothing there.
+		spawner.EnterBossMode(true);
+		spawner.Enable(true);
+		spawner.Enable(false);
 	}
 
 	[Fact]
